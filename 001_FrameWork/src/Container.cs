@@ -1,0 +1,11 @@
+namespace FrameWork
+{
+    /// <summary>
+    /// Has no members beyond an empty constructor.
+    /// </summary>
+    public class Container
+    {
+        public Container(){
+        }
+    }
+}
