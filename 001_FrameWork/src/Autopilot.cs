@@ -1,9 +1,3 @@
-using Microsoft.Xna.Framework;
-using FrameWork.InstrumentControl.FlightInstruments;
-using FrameWork.InstrumentControl.ControlInstruments;
-using FrameWork.ServiceControl;
-using FrameWork.Serializer;
-
 namespace FrameWork
 {
     /// <summary>

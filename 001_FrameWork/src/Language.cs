@@ -216,28 +216,27 @@ namespace FrameWork
 		}
 
 		/// <summary>
-		/// Same body and same rules as Mess: it loads on first use, matches only upper-case keys
-		/// exactly, and returns the argument when there is no entry.
+		/// Same body and same rules as Mess: it loads on first use, looks the key up upper-cased,
+		/// and returns the argument when there is no entry.
 		/// </summary>
 		public static string TildLessMess(string am)
 		{
 			Init();
-			if (aDictE.ContainsKey(am))
-				return aDictE[am];
+			if (aDictE.ContainsKey(am.ToUpper()))
+				return aDictE[am.ToUpper()];
 			return am;
 		}
 
 		/// <summary>
-		/// The lookup is case-sensitive, but every stored key was upper-cased, so a lowercase or
-		/// mixed-case argument never matches and comes back unchanged. A missing entry also returns
-		/// the argument itself, which means untranslated keys show up as their own text.
-		/// Dictionary.ContainsKey throws ArgumentNullException when the argument is null.
+		/// The key is looked up upper-cased, as ParseLine stored it, so any case of the argument
+		/// matches. A missing entry returns the argument itself, which means untranslated keys
+		/// show up as their own text. A null argument throws NullReferenceException.
 		/// </summary>
 		public static string Mess(string am)
 		{
 			Init();
-			if (aDictE.ContainsKey(am))
-				return aDictE[am];
+			if (aDictE.ContainsKey(am.ToUpper()))
+				return aDictE[am.ToUpper()];
 			return am;
 		}
 

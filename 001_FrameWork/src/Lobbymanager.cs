@@ -267,28 +267,28 @@ namespace FrameWork
         }
         public void OnInvalidPassword()
         {
-            m_pWinLink.Alert(Messages.Mess("M_Invalid_password"));
+            m_pWinLink.Alert(Language.Mess("M_Invalid_password"));
             // Passes 2 to Close, whereas the other logon failures pass 1.
             HandleForcedLogOff(2);
         }
         public void OnAlreadyLoggedOn()
         {
-            m_pWinLink.Alert(Messages.Mess("m_you_are_Already_connected"));
+            m_pWinLink.Alert(Language.Mess("m_you_are_Already_connected"));
             HandleForcedLogOff(1);
         }
         public void OnAccountLockout()
         {
-            m_pWinLink.Alert(Messages.Mess("m_too_many_wrong_passwords_account_locked"));
+            m_pWinLink.Alert(Language.Mess("m_too_many_wrong_passwords_account_locked"));
             HandleForcedLogOff(1);
         }
         public void OnGuidDisabled()
         {
-            m_pWinLink.Alert(Messages.Mess("m_Guid_disabled"));
+            m_pWinLink.Alert(Language.Mess("m_Guid_disabled"));
             HandleForcedLogOff(1);
         }
         public void OnReceiveIdTimeout()
         {
-            m_pWinLink.Alert(Messages.Mess("m_server_Timeout"));
+            m_pWinLink.Alert(Language.Mess("m_server_Timeout"));
             HandleForcedLogOff(1);
         }
         public virtual bool OnProcessMessage(CSocketsMessage rMsg)
@@ -308,7 +308,7 @@ namespace FrameWork
                 m_pConnection.LogOff();
                 m_pWinLink.Close(nPopCount);
             }
-            LogIntoChat(Messages.Mess("M_SERVER_FORCED_LOGOFF"));
+            LogIntoChat(Language.Mess("M_SERVER_FORCED_LOGOFF"));
         }
         private void HandleAccessDenied(CSocketsMessage rMsg)
         {
@@ -323,7 +323,7 @@ namespace FrameWork
         }
         private void HandleAccountExpiresSoonMsg(CSocketsMessage rMsg)
         {
-            m_pWinLink.Alert(Messages.Mess("M_account_expires_soon"));
+            m_pWinLink.Alert(Language.Mess("M_account_expires_soon"));
         }
         private void HandleRequestChessSerialFromA3Msg(CSocketsMessage rMsg)
         {
@@ -353,13 +353,13 @@ namespace FrameWork
             // Codes 0 to 6 each show a message; 7 and any other value show nothing.
             switch (nRes)
             {
-                case 0: m_pWinLink.Alert(Messages.Mess("M_SERIALNUMBER_VALID")); break;
-                case 1: m_pWinLink.Alert(Messages.Mess("M_SERIALNUMBER_INVALID")); break;
-                case 2: m_pWinLink.Alert(Messages.Mess("M_SERIALNUMBER_MAXACCOUNTSLIMIT")); break;
-                case 3: m_pWinLink.Alert(Messages.Mess("M_SERIALNUMBER_DISABLED")); break;
-                case 4: m_pWinLink.Alert(Messages.Mess("M_SERIALNUMBER_EXPIRED")); break;
-                case 5: m_pWinLink.Alert(Messages.Mess("M_SERIALNUMBER_CHECKSUMWRONG")); break;
-                case 6: m_pWinLink.Alert(Messages.Mess("M_SERIALNUMBER_VERSIONMISMATCH")); break;
+                case 0: m_pWinLink.Alert(Language.Mess("M_SERIALNUMBER_VALID")); break;
+                case 1: m_pWinLink.Alert(Language.Mess("M_SERIALNUMBER_INVALID")); break;
+                case 2: m_pWinLink.Alert(Language.Mess("M_SERIALNUMBER_MAXACCOUNTSLIMIT")); break;
+                case 3: m_pWinLink.Alert(Language.Mess("M_SERIALNUMBER_DISABLED")); break;
+                case 4: m_pWinLink.Alert(Language.Mess("M_SERIALNUMBER_EXPIRED")); break;
+                case 5: m_pWinLink.Alert(Language.Mess("M_SERIALNUMBER_CHECKSUMWRONG")); break;
+                case 6: m_pWinLink.Alert(Language.Mess("M_SERIALNUMBER_VERSIONMISMATCH")); break;
                 case 7: break;
                 default: break;
             }
@@ -566,18 +566,18 @@ namespace FrameWork
         private void OnUserExists()
         {
             // Shows the rejected name, then reopens the account dialog.
-            m_pWinLink.Alert(m_pAuthenticationData.m_strUsername + "\n" + Messages.Mess("M_EXISTS_ALREADY"));
+            m_pWinLink.Alert(m_pAuthenticationData.m_strUsername + "\n" + Language.Mess("M_EXISTS_ALREADY"));
             EditNewAccountData();
         }
         private void OnUserReservedName()
         {
-            m_pWinLink.Alert(m_pAuthenticationData.m_strUsername + "\n" + Messages.Mess("M_IS_RESERVED_NAME"));
+            m_pWinLink.Alert(m_pAuthenticationData.m_strUsername + "\n" + Language.Mess("M_IS_RESERVED_NAME"));
             EditNewAccountData();
         }
         private void OnNewAccountSuccess()
         {
-            m_pWinLink.Alert(Messages.Mess("M_NEW_ACCOUNT") + ": " + m_pAuthenticationData.m_strUsername +
-                             "\nOK.\n" + Messages.Mess("M_LOGIN") + "....");
+            m_pWinLink.Alert(Language.Mess("M_NEW_ACCOUNT") + ": " + m_pAuthenticationData.m_strUsername +
+                             "\nOK.\n" + Language.Mess("M_LOGIN") + "....");
             // Leaves the guest mode set in Connect so the logon uses the new account.
             m_pAuthenticationData.m_nMode = LogonData.LOGINMODE_NORMAL;
             m_pConnection.DoLogon(m_pAuthenticationData);
@@ -594,7 +594,7 @@ namespace FrameWork
         }
         private void OnGuidLimitExceeded()
         {
-            m_pWinLink.Alert(Messages.Mess("M_MAXIMUM_NUMBER_OF_ACCOUNTS_REACHED"));
+            m_pWinLink.Alert(Language.Mess("M_MAXIMUM_NUMBER_OF_ACCOUNTS_REACHED"));
             m_pWinLink.Close();
         }
         public virtual bool IsGuest()

@@ -190,7 +190,18 @@ namespace LocationClient
 		}
         public void SendEvent(string strPlane, string strPassword, string strEvent, int nContext)
         {
-
+			SilverlightMessage msg = new SilverlightMessage(4000);
+			msg.SetIntVal(1108);
+			msg.SetIdReceiver(1);
+			msg.SetIdSender(m_pConnection.m_nId);
+			DataBuffer aBuf = msg.GetPDataBuf();
+			aBuf.Rewind();
+			aBuf.WriteString(strPlane);
+			aBuf.WriteString(strPassword);
+			aBuf.WriteString(strEvent);
+			aBuf.WriteInt(nContext);
+			CSocketsMessage cMsg = (CSocketsMessage)msg;
+			m_pConnection.Send(cMsg);
         }
         
 		public override void StartSession()

@@ -211,9 +211,7 @@ using System.Net;
             bool b = false;
             int i1 = strLine.IndexOf("<WorldPosition>");
             int i2 = strLine.IndexOf("</WorldPosition>");
-            // A tag at index 0 is skipped because the test is i1>0, so the element must have at
-            // least one character before it on the line.
-            if( i1>0&&i2>i1 ) {
+            if( i1>=0&&i2>i1 ) {
                 // 15 is the length of "<WorldPosition>", so i11 is the first character of the
                 // value.
                 int i11 = i1 + 15;

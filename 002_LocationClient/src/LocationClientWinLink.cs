@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.IsolatedStorage;
 using System.Windows;
 using FrameWork;
 namespace LocationClient
@@ -82,7 +84,7 @@ namespace LocationClient
 
 		public void Alert(string title, string message)
 		{
-			return;
+			MessageBox.Show(message, title, MessageBoxButton.OK);
 		}
 		public string GetSelectedItem()
 		{
@@ -94,13 +96,32 @@ namespace LocationClient
 			return rUserHeading;
 		}
 
+		/// <summary>
+		/// Each setting is a file of the application's isolated storage; one never written reads
+		/// as "".
+		/// </summary>
 		public string ReadSettings(string strItem)
 		{
-			return "";
+			using (IsolatedStorageFile aStore = IsolatedStorageFile.GetUserStoreForApplication())
+			{
+				if (!aStore.FileExists(strItem))
+				{
+					return "";
+				}
+				using (StreamReader aReader = new StreamReader(aStore.OpenFile(strItem, FileMode.Open)))
+				{
+					return aReader.ReadToEnd();
+				}
+			}
 		}
 
 		public void WriteSettings(string strItem, string strValue)
 		{
+			using (IsolatedStorageFile aStore = IsolatedStorageFile.GetUserStoreForApplication())
+			using (StreamWriter aWriter = new StreamWriter(aStore.OpenFile(strItem, FileMode.Create)))
+			{
+				aWriter.Write(strValue);
+			}
 		}
 	}
 }
