@@ -222,8 +222,9 @@ namespace FrameWork
 		public static string TildLessMess(string am)
 		{
 			Init();
-			if (aDictE.ContainsKey(am.ToUpper()))
-				return aDictE[am.ToUpper()];
+			string key = am.ToUpper();
+			if (aDictE.ContainsKey(key))
+				return aDictE[key];
 			return am;
 		}
 
@@ -235,8 +236,9 @@ namespace FrameWork
 		public static string Mess(string am)
 		{
 			Init();
-			if (aDictE.ContainsKey(am.ToUpper()))
-				return aDictE[am.ToUpper()];
+			string key = am.ToUpper();
+			if (aDictE.ContainsKey(key))
+				return aDictE[key];
 			return am;
 		}
 
