@@ -34,6 +34,8 @@ namespace Tests
 			public override void UpdateAI(List<Airplane> vec) { m_vecShown.Add("AI"); m_vecShown.Add(vec); }
 			public override void UpdateBoat(List<Airplane> vec) { m_vecShown.Add("BOAT"); m_vecShown.Add(vec); }
 			public override void UpdateGround(List<Airplane> vec) { m_vecShown.Add("GROUND"); m_vecShown.Add(vec); }
+			public override void UpdateChopter(List<Airplane> vec) { m_vecShown.Add("CHOPTER"); m_vecShown.Add(vec); }
+			public override void UpdateWeather(string strMetar) { m_vecShown.Add(strMetar); }
 			public override void UpdateAirport(List<Airport> vec) { m_vecShown.Add(vec); }
 			public override void UpdateWaypoint(List<Waypoint> vec) { m_vecShown.Add(vec); }
 			public override void UpdateNDB(List<NDB> vec) { m_vecShown.Add(vec); }
@@ -224,10 +226,11 @@ namespace Tests
 				LogOn(aLink, aServer, out FSXFollowManager aManager);
 				aManager.RequestAI("D-EZRH");
 				aManager.RequestBoats("D-EZRH");
+				aManager.RequestChopter("D-EZRH");
 				aManager.RequestGround("D-EZRH");
 				aManager.RequestAirport("D-EZRH");
 				aManager.RequestWaypoint("D-EZRH");
-				foreach (int nCode in new[] { 1224, 1226, 1230, 1234, 1236 })
+				foreach (int nCode in new[] { 1224, 1226, 1228, 1230, 1234, 1236 })
 				{
 					Assert.Equal(nCode, aServer.Receive().GetIntVal());
 					SilverlightMessage aAnswer = Answer(nCode + 1);
@@ -236,7 +239,7 @@ namespace Tests
 					foreach (double r in new double[] { 47, 8, 9000, 180 }) aAnswer.GetPDataBuf().WriteDouble(r);
 					aServer.Send(aAnswer);
 				}
-				foreach (string strKind in new[] { "AI", "BOAT", "GROUND" })
+				foreach (string strKind in new[] { "AI", "BOAT", "CHOPTER", "GROUND" })
 				{
 					Assert.Equal(strKind, FakeServer.Next(aLink.m_vecShown));
 					Airplane aPlane = Assert.Single((List<Airplane>)FakeServer.Next(aLink.m_vecShown));
@@ -245,6 +248,13 @@ namespace Tests
 				}
 				Assert.Equal("object 1234", Assert.Single((List<Airport>)FakeServer.Next(aLink.m_vecShown)).m_strName);
 				Assert.Equal("object 1236", Assert.Single((List<Waypoint>)FakeServer.Next(aLink.m_vecShown)).m_strName);
+
+				aManager.RequestWeather("D-EZRH");
+				Assert.Equal(1232, aServer.Receive().GetIntVal());
+				SilverlightMessage aWeather = Answer(1233);
+				aWeather.GetPDataBuf().WriteString("LSZH 180V240 CAVOK");
+				aServer.Send(aWeather);
+				Assert.Equal("LSZH 180V240 CAVOK", FakeServer.Next(aLink.m_vecShown));
 			}
 		}
 
@@ -300,7 +310,9 @@ namespace Tests
 				Assert.Equal("", aIn.ReadString());
 				Assert.Equal("over Zurich", aIn.ReadString());
 
-				aManager.SendMouse("D-EZRH", "pw", 1, 2, 3, 4, 5);
+				aLink.SelectItem("D-EZRH");
+				aLink.SetPassword("pw");
+				aLink.SendMouse(1, 2, 3, 4, 5);
 				CSocketsMessage aMouse = aServer.Receive();
 				Assert.Equal(1106, aMouse.GetIntVal());
 				aIn = aMouse.GetPDataBuf();
@@ -308,8 +320,6 @@ namespace Tests
 				Assert.Equal("pw", aIn.ReadString());
 				Assert.Equal(new[] { 1, 2, 3, 4, 5 }, new[] { aIn.ReadInt(), aIn.ReadInt(), aIn.ReadInt(), aIn.ReadInt(), aIn.ReadInt() });
 
-				aLink.SelectItem("D-EZRH");
-				aLink.SetPassword("pw");
 				aLink.SendView();
 				CSocketsMessage aView = aServer.Receive();
 				Assert.Equal(7, aView.GetIdSender());

@@ -54,6 +54,7 @@ using FrameWork;
             }
         }
         public void SendMouse(int x, int y, int w, int h, int nFlags) {
+            GetFSXFollowManager().SendMouse(strSelectedItem, strPassword, x, y, w, h, nFlags);
         }
 		public void RequestScreenShot() {
 			GetFSXFollowManager().RequestScreenShot(strSelectedItem);

@@ -160,9 +160,11 @@ namespace LocationClient
 		}
 		public void RequestChopter(string strPlane)
 		{
+			SendRequest(strPlane, 1228);
 		}
 		public void RequestWeather(string strPlane)
 		{
+			SendRequest(strPlane, 1232);
 		}
 
 		public void RequestFlightPlan(string strPlane)
@@ -247,6 +249,14 @@ namespace LocationClient
 						HandleGetBoat(ref rMsg);
 						bhandled = true;
                         break;
+                    case 1229:
+						HandleGetChopter(ref rMsg);
+						bhandled = true;
+                        break;
+                    case 1233:
+						HandleGetWeather(ref rMsg);
+						bhandled = true;
+                        break;
                     case 1235:
 						HandleGetAirport(ref rMsg);
 						bhandled = true;
@@ -328,6 +338,20 @@ namespace LocationClient
 			}
 			GetFSXWinLink().UpdateBoat(pList);
 		}
+		public void HandleGetChopter(ref SilverlightMessage rMsg)
+		{
+			DataBuffer aBuf = rMsg.GetPDataBuf();
+			aBuf.Rewind();
+			int nCount = aBuf.ReadInt();
+			List<Airplane> pList = new List<Airplane>();
+			for (int i = 0; i < nCount; ++i)
+			{
+				Airplane aPlane = new Airplane();
+				aPlane.ReadFromDataBuffer(aBuf);
+				pList.Add(aPlane);
+			}
+			GetFSXWinLink().UpdateChopter(pList);
+		}
 		
 		
 		public void HandleGetAirport(ref SilverlightMessage rMsg)
@@ -399,6 +423,13 @@ namespace LocationClient
 			aBuf.Rewind();
 			string xmlString = aBuf.ReadString();
 			GetFSXWinLink().UpdateFlightplan(xmlString);
+		}
+		public void HandleGetWeather(ref SilverlightMessage rMsg)
+		{
+			DataBuffer aBuf = rMsg.GetPDataBuf();
+			aBuf.Rewind();
+			string strMetar = aBuf.ReadString();
+			GetFSXWinLink().UpdateWeather(strMetar);
 		}
 		/// <summary>
 		/// A result of 1 means the position follows; any other value leaves the stored position

@@ -182,7 +182,9 @@ namespace StandIn
 						break;
 					case 1224: WriteObjects(aOut, "AI"); break;
 					case 1226: WriteObjects(aOut, "BOAT"); break;
+					case 1228: WriteObjects(aOut, "CHOPTER"); break;
 					case 1230: WriteObjects(aOut, "GROUND"); break;
+					case 1232: aOut.WriteString(File.ReadAllText(Path.Combine(m_strData, "weather.txt")).Trim()); break;
 					case 1234: WriteObjects(aOut, "AIRPORT"); break;
 					case 1236: WriteObjects(aOut, "WAYPOINT"); break;
 					case 1238: WriteObjects(aOut, "NDB"); break;
