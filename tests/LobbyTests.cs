@@ -16,6 +16,7 @@ namespace Tests
 		class RecordingLink : LobbyManagerWinLink
 		{
 			public LobbyManager m_pManager;
+			public int m_nPasswordDialogResult = 1;
 			public BlockingCollection<object> m_vecShown = new BlockingCollection<object>();
 
 			public override void Alert(string strMsg) { m_vecShown.Add(strMsg); }
@@ -32,8 +33,8 @@ namespace Tests
 
 			public override void ChangePassword(string strOldPassword, AuthenticationData pAuthenticationData)
 			{
-				pAuthenticationData.m_strPassword = "chosen";
-				m_pManager.OnChangePasswordDiaClosed(1);
+				if (m_nPasswordDialogResult > 0) pAuthenticationData.m_strPassword = "chosen";
+				m_pManager.OnChangePasswordDiaClosed(m_nPasswordDialogResult);
 			}
 		}
 
@@ -106,6 +107,13 @@ namespace Tests
 				aServer.SendYourId(42, 5);
 				for (int i = 0; i < 50 && !aManager.HasIdReceived(); i++) Thread.Sleep(100);
 				Assert.Equal(42, aManager.GetNId());
+
+				aLink.m_nPasswordDialogResult = 0;
+				aManager.ChangePassword();
+				Assert.Empty(aLink.m_vecShown);
+				aLink.m_nPasswordDialogResult = 1;
+				aManager.ChangePassword();
+				Assert.Equal("Password changed", FakeServer.Next(aLink.m_vecShown));
 				aManager.LogOut();
 			}
 		}
@@ -143,6 +151,12 @@ namespace Tests
 				Assert.StartsWith("Time= ", (string)FakeServer.Next(aManager.m_vecChat));
 				Thread.Sleep(300);
 				Assert.Empty(aManager.m_vecChat);
+
+				LogonClientConnection pOld = aManager.GetLogonClientConnection();
+				for (int i = 0; i < 5; i++) aManager.PingServer();
+				aManager.PeriodicWorkHdl(null);
+				Assert.Contains("CONNECTION LOST, reconnnecting...", aManager.m_vecChat);
+				Assert.False(pOld.IsConnected());
 				aManager.LogOut();
 			}
 		}
@@ -232,9 +246,12 @@ namespace Tests
 				Assert.Equal("Your account expires soon", FakeServer.Next(aLink.m_vecShown));
 				aServer.Send(Answer(SocketsMessageType.ACCESS_DENIED, 0));
 				Assert.Equal("upgrades", FakeServer.Next(aLink.m_vecShown));
+				for (int i = 0; i < 4; i++) aManager.PingServer();
 				aServer.Send(Answer(SocketsMessageType.FORCE_LOGOFF, 0));
 				Assert.Equal("close 1", FakeServer.Next(aLink.m_vecShown));
 				aServer.Receive(SocketsMessageType.eLOG_OFF);
+				aManager.PeriodicWorkHdl(null);
+				Assert.DoesNotContain("CONNECTION LOST, reconnnecting...", aManager.m_vecChat);
 				aManager.LogOut();
 			}
 		}

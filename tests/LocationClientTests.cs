@@ -373,6 +373,7 @@ namespace Tests
 
 			Assert.Equal("Corrected Report. Wind heading from 180 to 240Visibility runway 24 is 1200Light shower??In Vicinity: thunderstromCeiling and visibility OK. ??",
 				aLink.ParseMetar("COR 180V240 R24/1200 -SHRA VCTS CAVOK 9999"));
+			Assert.Equal("Ceiling and visibility OK. ??????", aLink.ParseMetar("CAVOK  RA RMK $"));
 		}
 	}
 }

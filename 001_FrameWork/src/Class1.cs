@@ -356,7 +356,7 @@ namespace FrameWork {
 			"Greenland",
 			"Gadeloupe",
 			"Guam",
-			"Anguilla",
+			"Guinea",
 			"Guinnea Bissau",
 			"Isle Of Man",
 			"Jan Mayen",

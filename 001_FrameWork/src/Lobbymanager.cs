@@ -89,7 +89,7 @@ namespace FrameWork
                         m_pIdTimer.Dispose();
                         m_pIdTimer = null;
                     }
-                    m_pConnection = null;
+                    m_pConnection.Disconnect();
                     Connect();
                 }
             }
@@ -303,6 +303,8 @@ namespace FrameWork
         /// </summary>
         protected void HandleForcedLogOff(int nPopCount)
         {
+            // As in LogOut, the timer stops pinging and does not reconnect.
+            bShutdown = true;
             if (m_pConnection != null)
             {
                 m_pConnection.LogOff();
@@ -500,6 +502,7 @@ namespace FrameWork
             bInEditNewAccountDia = false;
             if (bInChange)
             {
+                bInChange = false;
                 if (nResult > 0)
                 {
                     SendPlayerData();
@@ -538,8 +541,12 @@ namespace FrameWork
         {
             if (bInChange)
             {
-                GetLocalPlayerItem().SetAuthenticationData(m_pAuthenticationData);
-                m_pWinLink.Alert("Password changed");
+                bInChange = false;
+                if (nResult > 0)
+                {
+                    GetLocalPlayerItem().SetAuthenticationData(m_pAuthenticationData);
+                    m_pWinLink.Alert("Password changed");
+                }
             }
             else
             {

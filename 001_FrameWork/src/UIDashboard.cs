@@ -14,9 +14,10 @@ namespace FrameWork
 		/// </summary>
 		public void OnThisItemClicked(DashboardItem rItem)
 		{
-			if (m_hItemClicked != null)
+			ItemClickHandler hItemClicked = m_hItemClicked;
+			if (hItemClicked != null)
 			{
-				m_hItemClicked(rItem);
+				hItemClicked(rItem);
 			}
 		}
 		

@@ -305,9 +305,8 @@ using System.Net;
             if( strText.Length == 7 && strText[3] == 'V' ) {
                 return "Wind heading from "+strText.Substring(0,3)+" to "+strText.Substring(4,3);
             }
-            // A runway visual range token looks like "R24/1200"; for a token shorter than four
-            // characters this check reads past its end and throws.
-            if( strText[0] == 'R' && strText[3] == '/') {
+            // A runway visual range token looks like "R24/1200".
+            if( strText.Length > 3 && strText[0] == 'R' && strText[3] == '/') {
                 return "Visibility runway "+strText.Substring(1,2)+" is "+strText.Substring(4);
             }
             // The leading sign gives the intensity; the rest of the token is read two letters at a
@@ -324,8 +323,7 @@ using System.Net;
                     s += ParseTwoLetter( strText.Substring(1+i*2, 2 ) );
                 return s;
             }
-			// Substring(0,2) throws on a one-character token.
-			if( strText.Substring(0,2).Equals( "VC" ) ) {
+			if( strText.Length > 1 && strText.Substring(0,2).Equals( "VC" ) ) {
                 string s = "In Vicinity: ";
                 for(int i=0;i<(strText.Length-2)/2;i++)
                     s += ParseTwoLetter( strText.Substring(2+i*2, 2 ) );
@@ -335,14 +333,15 @@ using System.Net;
             return "??";
         }
         public System.Collections.Generic.List<string> DecomposeMetar(string strMetar) {
-            // The extra space makes sure the last token is added; consecutive spaces produce empty
-            // tokens, and GetMetarText throws on those.
+            // The extra space makes sure the last token is added; consecutive spaces add no empty
+            // token.
             strMetar = strMetar + " ";
             System.Collections.Generic.List<string> vec = new System.Collections.Generic.List<string>();
             string s = "";
             for(int i=0;i<strMetar.Length;i++) {
                 if( strMetar[i]==' ') {
-                    vec.Add( s );
+                    if( s.Length > 0 )
+                        vec.Add( s );
                     s = "";
                 } else {
                     s += strMetar[i];

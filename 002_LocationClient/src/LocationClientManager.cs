@@ -26,8 +26,11 @@ namespace LocationClient
 
 		public bool Connect(LogonData pLogonData)
 		{
-			// Each call makes a new connection object and drops the previous one without closing
-			// it.
+			// Each call makes a new connection object and closes the previous one.
+			if (m_pConnection != null)
+			{
+				m_pConnection.Disconnect();
+			}
 			m_pConnection = new LocationClientConnection(pLogonData);
 			m_pConnection.SetLocationClientManager(this);
 
