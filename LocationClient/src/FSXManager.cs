@@ -53,8 +53,7 @@ namespace LocationClient
 			aBuf.WriteInt(w);
 			aBuf.WriteInt(h);
 			aBuf.WriteInt(nFlags);
-			CSocketsMessage cMsg = (CSocketsMessage)msg;
-			m_pConnection.Send(cMsg);
+			m_pConnection.Send(msg);
 		}
 		/// <summary>
 		/// The plane list request identifies the device, program kind and version, in that order.
@@ -70,8 +69,7 @@ namespace LocationClient
 			aBuf.WriteString(strDevice);
 			aBuf.WriteInt((int)m_eProgram);
 			aBuf.WriteInt(m_nVersion);
-			CSocketsMessage cMsg = (CSocketsMessage)msg;
-			m_pConnection.Send(cMsg);
+			m_pConnection.Send(msg);
 		}
 
         public void GetPosition(string strPlane)
@@ -88,8 +86,7 @@ namespace LocationClient
                 // The empty second string keeps the layout the server reads: plane name, then a
                 // second string field.
                 aBuf.WriteString("");
-                CSocketsMessage cMsg = (CSocketsMessage)msg;
-                m_pConnection.Send(cMsg);
+                m_pConnection.Send(msg);
             }
         }
 
@@ -105,8 +102,7 @@ namespace LocationClient
                 aBuf.Rewind();
                 aBuf.WriteString(strPlane);
                 aBuf.WriteString("");
-                CSocketsMessage cMsg = (CSocketsMessage)msg;
-                m_pConnection.Send(cMsg);
+                m_pConnection.Send(msg);
 			}
 		}
 
@@ -125,8 +121,7 @@ namespace LocationClient
                 DataBuffer aBuf = msg.GetPDataBuf();
                 aBuf.Rewind();
                 aBuf.WriteString(strPlane);
-                CSocketsMessage cMsg = (CSocketsMessage)msg;
-                m_pConnection.Send(cMsg);
+                m_pConnection.Send(msg);
             }
         }
 
@@ -186,8 +181,7 @@ namespace LocationClient
                 aBuf.WriteString(strPlane);
                 aBuf.WriteString("");
                 aBuf.WriteString(strText);
-                CSocketsMessage cMsg = (CSocketsMessage)msg;
-                m_pConnection.Send(cMsg);
+                m_pConnection.Send(msg);
 			}
 		}
         public void SendEvent(string strPlane, string strPassword, string strEvent, int nContext)
@@ -202,8 +196,7 @@ namespace LocationClient
 			aBuf.WriteString(strPassword);
 			aBuf.WriteString(strEvent);
 			aBuf.WriteInt(nContext);
-			CSocketsMessage cMsg = (CSocketsMessage)msg;
-			m_pConnection.Send(cMsg);
+			m_pConnection.Send(msg);
         }
         
 		public override void StartSession()

@@ -50,10 +50,9 @@ using System.Net;
             // No picture is fetched while bInLoading is set; in this file only the load handlers
             // in FSXFollowWinLink set and clear it.
             if( !bInLoading ) {
-                string str = strPicture;
                 // Only spaces are escaped, so a name like "my shot.jpg" becomes "my%20shot.jpg";
                 // other reserved characters in the name pass through unchanged.
-                str = str.Replace(" ", "%20");
+                string str = strPicture.Replace(" ", "%20");
                 string strFN = "http://www.simtracker.example/FSX/"+str;
 
                 WebClient wc = new WebClient();

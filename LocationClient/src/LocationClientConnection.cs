@@ -27,7 +27,7 @@ using FrameWork;
         }
 
         public override VersionCode GetPVersionCode() {
-            VersionCode code = new VersionCode( (short) 1801, 0, 0, 1, (short) 26 );
+            VersionCode code = new VersionCode( 1801, 0, 0, 1, 26 );
             // The encryption index and default key must match what the server expects for this
             // version code; communication depends on both sides agreeing.
             code.SetNCryptIndex( 11 );
@@ -63,8 +63,7 @@ using FrameWork;
         protected void Logon() {
             m_pLogonData.m_aVersionCode = this.GetPVersionCode();
             m_pLogonData.FillCheckSum();
-            SilverlightMessage msg = new SilverlightMessage( (short) SocketsMessageType.eDoLogon);
-            CSocketsMessage aMsgOut = msg;
+            CSocketsMessage aMsgOut = new SilverlightMessage( (short) SocketsMessageType.eDoLogon);
             m_pLogonData.GetSocketsMessage( aMsgOut );
             // Logon goes to id 1 with sender 0, because no id has been assigned yet.
             aMsgOut.SetIdReceiver( 1 );

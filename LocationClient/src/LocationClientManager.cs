@@ -13,10 +13,9 @@ namespace LocationClient
 
 		public LocationClientManager(LocationClientWinLink aWinLink)
 		{
-			string strid = "test";
 			// The device id is fixed here, so every client sends the same value in the plane
 			// request until SetDeviceId is called again.
-			SetDeviceId(strid);
+			SetDeviceId("test");
 			m_aWinLink = aWinLink;
 		}
 
