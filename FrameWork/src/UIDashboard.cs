@@ -34,8 +34,8 @@ namespace FrameWork
 				do 
 				{
 					rPrevious = rCurrent;
-					ItemClickHandler value2 = (ItemClickHandler)Delegate.Combine(rPrevious, value);
-					rCurrent = System.Threading.Interlocked.CompareExchange<ItemClickHandler>(ref m_hItemClicked, value2, rPrevious);
+					ItemClickHandler rNext = (ItemClickHandler)Delegate.Combine(rPrevious, value);
+					rCurrent = System.Threading.Interlocked.CompareExchange<ItemClickHandler>(ref m_hItemClicked, rNext, rPrevious);
 				}
 				while ((object)rCurrent != (object)rPrevious);
 			}
@@ -46,8 +46,8 @@ namespace FrameWork
 				do
 				{
 					rPrevious = rCurrent;
-					ItemClickHandler value2 = (ItemClickHandler)Delegate.Remove(rPrevious, value);
-					rCurrent = System.Threading.Interlocked.CompareExchange<ItemClickHandler>(ref m_hItemClicked, value2, rPrevious);
+					ItemClickHandler rNext = (ItemClickHandler)Delegate.Remove(rPrevious, value);
+					rCurrent = System.Threading.Interlocked.CompareExchange<ItemClickHandler>(ref m_hItemClicked, rNext, rPrevious);
 				}
 				while ((object)rCurrent != (object)rPrevious);
 			}

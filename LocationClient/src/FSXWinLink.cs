@@ -119,26 +119,26 @@ using System.Net;
                 if( strSense.Length>0 )
                     sensitivity = Convert.ToDouble( strSense );
 
-			string strSmartZoom = ReadSettings("SmartZoom");
+			string strFlag = ReadSettings("SmartZoom");
 			// Flags are stored through bool.ToString, so only the exact text "True" turns an
 			// option on and anything else reads as false.
-			bSmartZoom = strSmartZoom.Equals("True");
-			strSmartZoom = ReadSettings("Satellite");
-			bSatellite = strSmartZoom.Equals("True");
-			strSmartZoom = ReadSettings("MapTypeVisible");
-			bMapTypeVisible = strSmartZoom.Equals("True");
-			strSmartZoom = ReadSettings("AltitudeVisible");
-			bAltitudeVisible = strSmartZoom.Equals("True");
-			strSmartZoom = ReadSettings("ShowNDBs");
-			bShowNDBs = strSmartZoom.Equals("True");
-			strSmartZoom = ReadSettings("ShowVORs");
-			bShowVORs = strSmartZoom.Equals("True");
+			bSmartZoom = strFlag.Equals("True");
+			strFlag = ReadSettings("Satellite");
+			bSatellite = strFlag.Equals("True");
+			strFlag = ReadSettings("MapTypeVisible");
+			bMapTypeVisible = strFlag.Equals("True");
+			strFlag = ReadSettings("AltitudeVisible");
+			bAltitudeVisible = strFlag.Equals("True");
+			strFlag = ReadSettings("ShowNDBs");
+			bShowNDBs = strFlag.Equals("True");
+			strFlag = ReadSettings("ShowVORs");
+			bShowVORs = strFlag.Equals("True");
 
-			strSmartZoom = ReadSettings("CenterPlane");
-			bCenterPlane = strSmartZoom.Equals("True");
+			strFlag = ReadSettings("CenterPlane");
+			bCenterPlane = strFlag.Equals("True");
 			// An empty stored value means the setting was never written, so centring on the plane
 			// defaults to on, unlike the other flags.
-			if (strSmartZoom.Length == 0) {
+			if (strFlag.Length == 0) {
 				bCenterPlane = true;
 			}
 
